@@ -1,0 +1,73 @@
+namespace PELDEBEX.ServerCluster.Property {
+	using System;
+	using System.Collections.Generic;
+	using PELDEBEX.ServerCluster.Common;
+	using PELDEBEX.ServerCluster.Database;
+	using PELDEBEX.ServerCluster.Object;
+	using PELDEBEX.Utils.Common;
+
+	public class BusinessCardOps {
+		/// <summary>
+		/// Wraps each loaded card with no picture change and an empty picture stream, so callers
+		/// never see a null stream.
+		/// </summary>
+		public static IList<BusinessCardLong> ReadAll(Access access, Entity entity) {
+			Parameters parameters = new Parameters();
+			String query = Queries.BusinessCard.BusinessCardsFromEntityQuery;
+			parameters.Add("@EntityType", entity.EntityType.ToString());
+			parameters.Add("@EntityId", entity.Id);
+
+			IList<BusinessCard> BusinessCards = BusinessCardBase.LoadAll(access, query, parameters);
+			List<BusinessCardLong> businessCardLongs = new List<BusinessCardLong>();
+			for (Int32 i = 0; i < BusinessCards.Count; ++i) {
+				BusinessCardLong business_card_long = new BusinessCardLong {
+					BusinessCard = BusinessCards[i],
+					PictureChangeType = ChangeType.None,
+					PictureStream = new Byte[0]
+				};
+				businessCardLongs.Add(business_card_long);
+			}
+			return businessCardLongs;
+		}
+
+		public static Guid Insert(Access access, Entity entity, BusinessCardLong businessCard) {
+			// The row must be inserted first: its new id is written back onto the card and then
+			// used for the relation row.
+			businessCard.BusinessCard.Id = BusinessCardBase.Insert(access, businessCard.BusinessCard);
+
+			PropertyRelationBase.Insert(access, entity.EntityType, entity.Id, PropertyType.BusinessCard, businessCard.BusinessCard.Id);
+			return businessCard.BusinessCard.Id;
+		}
+		public static void Insert(Access access, Entity entity, IList<BusinessCardLong> businessCards) {
+			foreach (BusinessCardLong businessCard in businessCards) {
+				Insert(access, entity, businessCard);
+			}
+		}
+
+		/// <summary>
+		/// Dispatches on PictureChangeType; cards marked None are skipped entirely, so only changes
+		/// flagged here reach the database.
+		/// </summary>
+		public static void Update(Access access, Entity entity, IList<BusinessCardLong> businessCard) {
+			foreach (BusinessCardLong long_BusinessCard in businessCard) {
+				if (long_BusinessCard.PictureChangeType == ChangeType.Create) {
+					// A Create entry gets a new row and a new relation, replacing whatever Id it
+					// carried.
+					Insert(access, entity, long_BusinessCard);
+				} else if (long_BusinessCard.PictureChangeType == ChangeType.Update) {
+					BusinessCardBase.Update(access, long_BusinessCard.BusinessCard);
+				} else if (long_BusinessCard.PictureChangeType == ChangeType.Delete) {
+					Delete(access, entity, long_BusinessCard.BusinessCard.Id);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Only flags the relation through PropertyRelationBase.Update with true; the card row
+		/// itself stays in the table.
+		/// </summary>
+		public static void Delete(Access access, Entity entity, Guid businessCardId) {
+			PropertyRelationBase.Update(access, entity.EntityType, entity.Id, PropertyType.BusinessCard, businessCardId, true);
+		}
+	}
+}

@@ -1,0 +1,63 @@
+namespace PELDEBEX.ServerCluster.Property {
+	using System;
+
+	using PELDEBEX.ServerCluster.Database;
+	using PELDEBEX.ServerCluster.Object;
+	using PELDEBEX.Utils.Common;
+
+
+	public class ClientConfigOps {
+		private ClientConfigOps() {
+		}
+
+		/// <summary>
+		/// The enum description must hold a type name Type.GetType can resolve. Returns null when
+		/// no stored config exists for the type.
+		/// </summary>
+		public static Object ReadConfig(Access access, ClientConfigType t) {
+			Type configType = Type.GetType(t.GetDescription());
+			ClientConfig cliCnf = Load(access, t);
+			if (cliCnf != null) {
+				return XmlDataClass.FromXml(configType, cliCnf.ConfigXml);
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// Upsert: updates the stored row for the object's config type, or inserts one when none
+		/// exists yet.
+		/// </summary>
+		public static void WriteConfig(Access access, Object o) {
+			ClientConfigType t = GetTypeFromObj(o);
+			String s = XmlDataClass.ToXml(o);
+			ClientConfig cliCnf = Load(access, t);
+			if (cliCnf != null) {
+				cliCnf.ConfigType = t;
+				cliCnf.ConfigXml = s;
+				EntityDao<ClientConfig>.Update(access, cliCnf);
+			} else {
+				cliCnf = new ClientConfig { ConfigType = t, ConfigXml = s };
+				EntityDao<ClientConfig>.Insert(access, cliCnf);
+			}
+		}
+
+		private static ClientConfig Load(Access access, ClientConfigType type) {
+			String query = Queries.ClientConfig.LoadQuery;
+			Parameters parameters = new Parameters();
+			parameters.Add("@ConfigType", type.ToString());
+			return EntityDao<ClientConfig>.Load(access, query, parameters);
+		}
+
+		private static ClientConfigType GetTypeFromObj(Object o) {
+			foreach (ClientConfigType t in Enum.GetValues(typeof(ClientConfigType))) {
+				// Matches descriptions beginning with the object's full type name plus "+", so a
+				// longer type name sharing the prefix cannot match.
+				if (t.GetDescription().StartsWith(String.Format("{0}+", o.GetType().FullName))) {
+					return t;
+				}
+			}
+			// Thrown when no ClientConfigType description names the object's type.
+			throw new ArgumentOutOfRangeException("Object", "Object has no appropriate Type");
+		}
+	}
+}

@@ -1,0 +1,63 @@
+namespace Property
+{
+	using System;
+
+	/// <summary>
+	/// Creates a worker bound to one value function. Each call creates a fresh worker.
+	/// </summary>
+	public interface IFunctionWorkerPrototype<T>
+	{
+		IWorker Create(Func<T> getValue);
+	}
+}
+
+namespace Property
+{
+	using System;
+
+	/// <summary>
+	/// Timer abstraction that lets throttling and timeout work with either a WPF or a Windows Forms
+	/// timer.
+	/// </summary>
+	public interface ITimer : IDisposable
+	{
+		TimeSpan Interval { get; }
+		void Start();
+		void Stop();
+		event System.EventHandler Tick;
+	}
+}
+
+namespace Property
+{
+	public interface ITimerPrototype
+	{
+		ITimer Create();
+	}
+}
+
+namespace Property
+{
+	using System;
+	using System.ComponentModel;
+
+	/// <summary>
+	/// Event-based worker contract that follows BackgroundWorker, so the thread pool and
+	/// synchronous implementations can be swapped.
+	/// </summary>
+	public interface IWorker : IDisposable
+	{
+		bool IsBusy { get; }
+		event DoWorkEventHandler DoWork;
+		event RunWorkerCompletedEventHandler RunWorkerCompleted;
+		void RunWorkerAsync();
+	}
+}
+
+namespace Property
+{
+	public interface IWorkerPrototype
+	{
+		IWorker Create();
+	}
+}

@@ -61,3 +61,63 @@ namespace Property
 		IWorker Create();
 	}
 }
+
+namespace Property
+{
+	using System.ComponentModel;
+
+	/// <summary>
+	/// A value that raises PropertyChanging and PropertyChanged named "Value". DebugValue reads
+	/// the current value without starting a reload.
+	/// </summary>
+	public interface IProperty<T> : INotifyPropertyChanged
+	{
+		T Value { get; }
+		T DebugValue { get; }
+	}
+}
+
+namespace Property
+{
+	public interface IInput<T>
+	{
+		T Input { get; set; }
+	}
+}
+
+namespace Property
+{
+	public interface IInputProperty<T> : IProperty<T>, IInput<T>
+	{
+	}
+}
+
+namespace Property
+{
+	public interface ICallDriven
+	{
+		void Go();
+	}
+}
+
+namespace Property
+{
+	using System;
+
+	/// <summary>
+	/// What a reloader prototype creates: Go starts a reload, Dispose detaches it.
+	/// </summary>
+	public interface IReloader : ICallDriven, IDisposable
+	{
+	}
+}
+
+namespace Property
+{
+	using System;
+
+	public interface IReloaderPrototype<T>
+	{
+		IReloader Create(Func<T> getValue, Action<T> applyValue, Action<bool> applyStatus);
+	}
+}

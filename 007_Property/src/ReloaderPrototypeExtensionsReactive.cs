@@ -36,5 +36,34 @@ namespace Property
 			// those states; test mode returns the source undecorated.
 			return (testMode) ? source : new StateFilterReloaderDecoratorPrototype<T, TState>(source, getState, filter);
 		}
+
+		public static IReloaderPrototype<T> First<T>(this IReloaderPrototype<T> source)
+		{
+			// Only the first Go reaches the base reloader.
+			return source.Filtered(o => o.Take(1));
+		}
+
+		public static IReloaderPrototype<T> Odd<T>(this IReloaderPrototype<T> source)
+		{
+			// The 1st, 3rd, 5th and so on Go reach the base reloader.
+			return source.Filtered(o => o.Where((_, i) => i % 2 == 0));
+		}
+
+		public static IReloaderPrototype<T> Conditional<T>(this IReloaderPrototype<T> source, Func<bool> condition)
+		{
+			if (condition == null)
+				throw new ArgumentNullException("condition");
+
+			return source.Filtered(o => o.Where(_ => condition()));
+		}
+
+		public static IReloaderPrototype<T> Conditional<T, TState>(this IReloaderPrototype<T> source, Func<TState, TState> getState, Func<TState, bool> condition)
+		{
+			if (condition == null)
+				throw new ArgumentNullException("condition");
+
+			// A Go passes when the condition holds for the state that Filtered emits for it.
+			return source.Filtered(getState, o => o.Where(condition));
+		}
 	}
 }

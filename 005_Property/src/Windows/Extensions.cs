@@ -121,6 +121,12 @@ namespace Property
 				? new FunctionWorkerPrototype<T>(new ForegroundWorkerPrototype())
 				: new FunctionWorkerPrototype<T>(new BackgroundWorkerPrototype());
 		}
+
+		/// <summary>
+		/// Creates a reloader that runs a background worker on every Go: the same as source.Worker().Each().
+		/// </summary>
+		public static IReloaderPrototype<T> Each<T>(this Reloadable<T> source)
+			=> FunctionWorkerPrototypeExtensionsCallbacks.Each<T>(source.Worker<T>());
 	}
 }
 
@@ -149,7 +155,7 @@ namespace Property.Windows
 		/// <param name="testMode"></param>
 		/// <returns></returns>
 		public static IReloaderPrototype<T> Delayed<T>(this Reloadable<T> source, TimeSpan dueTime, bool testMode = false)
-			=> ReloadableExtensionsCore.Each<T>(source).Delayed<T>(dueTime, testMode);
+			=> ReloadableExtensionsCallbacks.Each<T>(source).Delayed<T>(dueTime, testMode);
 	}
 }
 
@@ -178,7 +184,7 @@ namespace Property.Windows.Forms
 		/// <param name="testMode"></param>
 		/// <returns></returns>
 		public static IReloaderPrototype<T> Delayed<T>(this Reloadable<T> source, TimeSpan dueTime, bool testMode = false)
-			=> ReloadableExtensionsCore.Each<T>(source).Delayed<T>(dueTime, testMode);
+			=> ReloadableExtensionsCallbacks.Each<T>(source).Delayed<T>(dueTime, testMode);
 	}
 }
 

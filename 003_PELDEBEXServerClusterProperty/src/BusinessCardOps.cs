@@ -15,7 +15,7 @@ namespace PELDEBEX.ServerCluster.Property {
 			Parameters parameters = new Parameters();
 			String query = Queries.BusinessCard.BusinessCardsFromEntityQuery;
 			parameters.Add("@EntityType", entity.EntityType.ToString());
-			parameters.Add("@EntityId", entity.Id);
+			parameters.Add("@entityId", entity.Id);
 
 			IList<BusinessCard> BusinessCards = BusinessCardBase.LoadAll(access, query, parameters);
 			List<BusinessCardLong> businessCardLongs = new List<BusinessCardLong>();

@@ -1,6 +1,7 @@
 namespace PELDEBEX.ServerCluster.Property {
 	using System;
 
+	using PELDEBEX.ServerCluster.Common;
 	using PELDEBEX.ServerCluster.Database;
 	using PELDEBEX.ServerCluster.Object;
 	using PELDEBEX.Utils.Common;

@@ -12,7 +12,7 @@ namespace PELDEBEX.ServerCluster.Property {
 			Parameters parameters = new Parameters();
 			String query = Queries.EmailAddress.EmailAddressesFromEntityQuery;
 			parameters.Add("@EntityType", entity.EntityType.ToString());
-			parameters.Add("@EntityId", entity.Id);
+			parameters.Add("@entityId", entity.Id);
 			return EmailAddressBase.LoadAll(access, query, parameters);
 		}
 
@@ -20,14 +20,14 @@ namespace PELDEBEX.ServerCluster.Property {
 			Parameters parameters = new Parameters();
 			String query = Queries.EmailAddress.DefaultEmailAddressFromEntityQuery;
 			parameters.Add("@EntityType", entity.EntityType.ToString());
-			parameters.Add("@EntityId", entity.Id);
+			parameters.Add("@entityId", entity.Id);
 			return EmailAddressBase.Load(access, query, parameters);
 		}
 
 		public static EmailAddress ReadUserDefaultEmailAddress(Access access, Guid userId) {
 			Parameters parameters = new Parameters();
 			String query = Queries.EmailAddress.DefaultEmailAddressFromUserIdQuery;
-			parameters.Add("@UserId", userId);
+			parameters.Add("@userId", userId);
 			return EmailAddressBase.Load(access, query, parameters);
 		}
 

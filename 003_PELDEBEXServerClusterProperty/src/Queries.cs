@@ -6,6 +6,19 @@ namespace PELDEBEX.ServerCluster.Property
 {
     public class Queries
     {
+        /// <summary>
+        /// Parameter names, each spelled as the queries read it; OwnerId is the user that manages
+        /// the contact or company.
+        /// </summary>
+        public class ParameterName
+        {
+            public static readonly string EntityType = "@entityType";
+            public static readonly string EntityId = "@entityId";
+            public static readonly string OwnerId = "@managedBy";
+            public static readonly string AreaCode = "@areaCode";
+            public static readonly string LocalNumber = "@localNumber";
+        }
+
         public class BusinessCard
         {
             public static readonly string BusinessCardsFromEntityQuery =

@@ -1,0 +1,17 @@
+CREATE TABLE [BusinessCard] ([BusinessCardId] BLOB PRIMARY KEY, [EntityType] INTEGER, [EntityId] BLOB, [Removed] INTEGER NOT NULL DEFAULT 0);
+CREATE TABLE [EmailAddress] ([EmailAddressId] BLOB PRIMARY KEY, [Value] TEXT, [EmailType] INTEGER NOT NULL DEFAULT 0, [Default] INTEGER NOT NULL DEFAULT 0, [EntityType] INTEGER, [EntityId] BLOB, [Removed] INTEGER NOT NULL DEFAULT 0);
+CREATE TABLE [SharedEmailAddress] ([SharedEmailAddressId] BLOB PRIMARY KEY, [Value] TEXT, [EmailType] INTEGER NOT NULL DEFAULT 0, [EntityType] INTEGER, [EntityId] BLOB, [Removed] INTEGER NOT NULL DEFAULT 0);
+CREATE TABLE [PhoneNumber] ([PhoneNumberId] BLOB PRIMARY KEY, [AreaCode] TEXT, [LocalNumber] TEXT, [Extension] TEXT, [PhoneNumber] TEXT, [Default] INTEGER NOT NULL DEFAULT 0, [Extra] INTEGER NOT NULL DEFAULT 0, [EntityType] INTEGER, [EntityId] BLOB, [Removed] INTEGER NOT NULL DEFAULT 0);
+CREATE TABLE [SharedPhoneNumber] ([SharedPhoneNumberId] BLOB PRIMARY KEY, [PhoneNumber] TEXT, [EntityType] INTEGER, [EntityId] BLOB, [Removed] INTEGER NOT NULL DEFAULT 0);
+CREATE TABLE [Photo] ([PhotoId] BLOB PRIMARY KEY, [EntityType] INTEGER, [EntityId] BLOB, [Removed] INTEGER NOT NULL DEFAULT 0);
+CREATE TABLE [PostAddress] ([PostAddressId] BLOB PRIMARY KEY, [Street] TEXT, [ZipCode] TEXT, [City] TEXT, [Country] TEXT, [Default] INTEGER NOT NULL DEFAULT 0, [FullAddress] TEXT, [EntityType] INTEGER, [EntityId] BLOB, [Removed] INTEGER NOT NULL DEFAULT 0);
+CREATE TABLE [UserExtension] ([UserExtensionId] BLOB PRIMARY KEY, [UserId] BLOB, [Extension] TEXT, [IsRemoved] INTEGER NOT NULL DEFAULT 0);
+CREATE TABLE [ClientConfig] ([ClientConfigId] BLOB PRIMARY KEY, [ConfigType] INTEGER, [ConfigXml] TEXT, [UserId] BLOB, [ApplicationId] BLOB);
+CREATE TABLE [User] ([UserId] BLOB PRIMARY KEY);
+CREATE TABLE [Entity] ([EntityId] BLOB PRIMARY KEY, [CompanyId] BLOB, [Removed] INTEGER NOT NULL DEFAULT 0);
+CREATE TABLE [Company] ([CompanyId] BLOB PRIMARY KEY, [ManagedById] BLOB, [Removed] INTEGER NOT NULL DEFAULT 0);
+CREATE TABLE [Contact] ([ContactId] BLOB PRIMARY KEY, [CompanyId] BLOB, [ManagedById] BLOB, [Removed] INTEGER NOT NULL DEFAULT 0);
+CREATE TABLE [SharedCompany] ([CompanyId] BLOB PRIMARY KEY, [UserId] BLOB, [Removed] INTEGER NOT NULL DEFAULT 0);
+CREATE TABLE [SharedContact] ([ContactId] BLOB PRIMARY KEY, [UserId] BLOB, [Removed] INTEGER NOT NULL DEFAULT 0);
+CREATE TABLE [CompanyVisibility] ([EntityId] BLOB, [UserId] BLOB, [RowFilterType] INTEGER);
+CREATE TABLE [ProjectMember] ([ContactId] BLOB, [ProjectId] BLOB, [Removed] INTEGER NOT NULL DEFAULT 0);

@@ -7,15 +7,10 @@ using Property;
 using Property.Windows.Forms;
 using Xunit;
 
-[CollectionDefinition("Forms", DisableParallelization = true)]
-public class FormsCollection
-{
-}
+// Timers and schedulers need the thread that made them to pump its messages, and Mono's timers
+// queue a tick for every interval the pump falls behind: no test runs beside another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>
-/// Windows Forms timers and the control scheduler need the thread that made them to pump messages.
-/// </summary>
-[Collection("Forms")]
 public class FormsTests : IDisposable
 {
     readonly Control _Control = new Control();

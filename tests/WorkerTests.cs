@@ -158,4 +158,24 @@ public class WorkerTests
             Assert.Equal(new[] { 1 }, probe.Values);
         }
     }
+
+    [Fact]
+    public void APrototypeThatSuppliesNothingIsReportedWithTheResourceMessage()
+    {
+        var nothing = new Nothing();
+        Assert.Equal("The source parameter did not supply a worker.",
+            Assert.Throws<NotSupportedException>(() => _Probe.Create(nothing.Each())).Message);
+        Assert.Equal("The source parameter did not supply a timer.",
+            Assert.Throws<NotSupportedException>(() => _Probe.Create(new Property.Reloaders.ThrottleReloaderDecoratorPrototype<int>(Source(), nothing))).Message);
+        Assert.Equal("Can't obtain value sequence.",
+            Assert.Throws<NotSupportedException>(() => _Probe.Create(new Reloadable<int>().Reactive(get => null).Each())).Message);
+    }
+
+    static IReloaderPrototype<int> Source() => new Reloadable<int>().Worker(true).Each();
+
+    class Nothing : IFunctionWorkerPrototype<int>, ITimerPrototype
+    {
+        public IWorker Create(Func<int> getValue) => null;
+        public ITimer Create() => null;
+    }
 }

@@ -10,7 +10,8 @@ namespace PELDEBEX.Utils.Common {
 		/// The text of the value's [Description], or its name where it has none.
 		/// </summary>
 		public static String GetDescription(this Enum value) {
-			DescriptionAttribute description = value.GetType().GetField(value.ToString()).GetCustomAttribute<DescriptionAttribute>();
+			FieldInfo field = value.GetType().GetField(value.ToString());
+			DescriptionAttribute description = field == null ? null : field.GetCustomAttribute<DescriptionAttribute>();
 			return description != null ? description.Description : value.ToString();
 		}
 	}

@@ -33,14 +33,15 @@ public class WorkerTests
     [Fact]
     public async Task BackgroundWorkerDeliversValueAndStatus()
     {
-        int loadThread = 0;
-        _Probe.GetValue = () => { loadThread = Thread.CurrentThread.ManagedThreadId; return 42; };
+        var gate = new ManualResetEventSlim();
+        _Probe.GetValue = () => { gate.Wait(5000); return 42; };
         var reloader = _Probe.Create(new Reloadable<int>().Worker().Each());
         await Task.Run(() => reloader.Go());
+        Assert.Empty(_Probe.Values);
+        gate.Set();
         Assert.True(SpinWait.SpinUntil(() => _Probe.Statuses.Count == 2, 5000));
         Assert.Equal(new[] { 42 }, _Probe.Values);
         Assert.Equal(new[] { true, false }, _Probe.Statuses);
-        Assert.NotEqual(_Thread, loadThread);
     }
 
     [Fact]

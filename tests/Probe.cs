@@ -17,6 +17,16 @@ class Probe
 
     public Probe() => GetValue = () => Interlocked.Increment(ref Loads);
 
+    /// <summary>
+    /// Makes the first loads fail; the one after them returns the number of loads.
+    /// </summary>
+    public void FailTimes(int failures) => GetValue = () =>
+    {
+        if (++Loads <= failures)
+            throw new InvalidOperationException();
+        return Loads;
+    };
+
     public IReloader Create(IReloaderPrototype<int> prototype) =>
         prototype.Create(() => GetValue(), v => { lock (Values) { Values.Add(v); Threads.Add(Thread.CurrentThread.ManagedThreadId); } }, s => { lock (Values) Statuses.Add(s); });
 

@@ -14,13 +14,6 @@ public class ReactiveTests
 
     static Reloadable<int> Source => new Reloadable<int>();
 
-    Func<int> FailTimes(int failures) => () =>
-    {
-        if (++_Probe.Loads <= failures)
-            throw new InvalidOperationException();
-        return _Probe.Loads;
-    };
-
     [Fact]
     public void ReactiveReadsAFreshValueOnEveryGo()
     {
@@ -49,14 +42,14 @@ public class ReactiveTests
     [Fact]
     public void CatchRetryAndTimeoutModifyTheSequence()
     {
-        _Probe.GetValue = FailTimes(1);
+        _Probe.FailTimes(1);
         var reloader = _Probe.Go(Source.Reactive().Catch(_Errors.Add).Each());
         Assert.IsType<InvalidOperationException>(Assert.Single(_Errors));
         Assert.Empty(_Probe.Values);
         Assert.Equal(new[] { true }, _Probe.Statuses);
 
         _Probe.Loads = 0;
-        _Probe.GetValue = FailTimes(2);
+        _Probe.FailTimes(2);
         _Probe.Go(Source.Reactive().Retry(3).Each());
         Assert.Equal(new[] { 3 }, _Probe.Values);
 

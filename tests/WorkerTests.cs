@@ -14,13 +14,6 @@ public class WorkerTests
 
     public WorkerTests() => Pump.Start();
 
-    Func<int> FailTimes(int failures) => () =>
-    {
-        if (++_Probe.Loads <= failures)
-            throw new InvalidOperationException();
-        return _Probe.Loads;
-    };
-
     [Fact]
     public void ForegroundWorkerDeliversValueAndStatusOnTheCallingThread()
     {
@@ -47,7 +40,7 @@ public class WorkerTests
     [Fact]
     public void AnUncaughtFailureIsRethrownAndTheStatusStaysBusy()
     {
-        _Probe.GetValue = FailTimes(1);
+        _Probe.FailTimes(1);
         var reloader = _Probe.Create(new Reloadable<int>().Worker(true).Each());
         Assert.Throws<InvalidOperationException>(() => reloader.Go());
         Assert.Empty(_Probe.Values);
@@ -57,7 +50,7 @@ public class WorkerTests
     [Fact]
     public void CatchHandsFailuresToTheHandlerOnly()
     {
-        _Probe.GetValue = FailTimes(1);
+        _Probe.FailTimes(1);
         var reloader = _Probe.Go(new Reloadable<int>().Worker(true).Catch(_Errors.Add).Each());
         Assert.IsType<InvalidOperationException>(Assert.Single(_Errors));
         Assert.Empty(_Probe.Values);
@@ -68,12 +61,12 @@ public class WorkerTests
     [Fact]
     public void RetryRunsUpToTheGivenNumberOfAttemptsForEachGo()
     {
-        _Probe.GetValue = FailTimes(2);
+        _Probe.FailTimes(2);
         var reloader = _Probe.Go(new Reloadable<int>().Worker(true).Retry(3).Each());
         Assert.Equal(new[] { 3 }, _Probe.Values);
 
         _Probe.Loads = 0;
-        _Probe.GetValue = FailTimes(5);
+        _Probe.FailTimes(5);
         _Probe.Go(new Reloadable<int>().Worker(true).Retry(2).Catch(_Errors.Add).Each(), 2);
         Assert.Equal(4, _Probe.Loads);
         Assert.Equal(2, _Errors.Count);

@@ -16,6 +16,11 @@ namespace PELDEBEX.ServerCluster.Database {
 		public DbConnection Connection { get; }
 
 		/// <summary>
+		/// The command timeout, in seconds, of the calls that name none.
+		/// </summary>
+		internal const Int32 DefaultTimeout = 30;
+
+		/// <summary>
 		/// Opens the configured connection string of that name through the provider it names.
 		/// </summary>
 		public static Access NewAccess(String name) {
@@ -41,7 +46,7 @@ namespace PELDEBEX.ServerCluster.Database {
 		}
 
 		internal Int32 Execute(String query, Parameters parameters) {
-			using (DbCommand command = Command(query, parameters, 30)) {
+			using (DbCommand command = Command(query, parameters, DefaultTimeout)) {
 				return command.ExecuteNonQuery();
 			}
 		}

@@ -24,7 +24,7 @@ namespace PELDEBEX.ServerCluster.Database {
 		}
 
 		public static IList<T> LoadAll(Access access, String query, Parameters parameters) {
-			return LoadAll(access, query, parameters, 30);
+			return LoadAll(access, query, parameters, Access.DefaultTimeout);
 		}
 
 		public static IList<T> LoadAll(Access access, String query, Parameters parameters, Int32 timeout) {
@@ -101,7 +101,7 @@ namespace PELDEBEX.ServerCluster.Database {
 		}
 
 		public static IList<T> LoadAll<T>(Access access, String query, Parameters parameters) {
-			return LoadAll<T>(access, query, parameters, 30);
+			return LoadAll<T>(access, query, parameters, Access.DefaultTimeout);
 		}
 
 		public static IList<T> LoadAll<T>(Access access, String query, Parameters parameters, Int32 timeout) {

@@ -51,9 +51,9 @@ namespace PELDEBEX.ServerCluster.Property {
 
 		private static ClientConfigType GetTypeFromObj(Object o) {
 			foreach (ClientConfigType t in Enum.GetValues(typeof(ClientConfigType))) {
-				// Matches descriptions beginning with the object's full type name plus "+", so a
-				// longer type name sharing the prefix cannot match.
-				if (t.GetDescription().StartsWith(String.Format("{0}+", o.GetType().FullName))) {
+				// Matches the value whose description resolves, as ReadConfig reads it, to the
+				// object's own type, so a longer type name sharing the prefix cannot match.
+				if (Type.GetType(t.GetDescription()) == o.GetType()) {
 					return t;
 				}
 			}

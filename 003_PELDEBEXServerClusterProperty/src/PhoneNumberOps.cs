@@ -42,8 +42,8 @@ namespace PELDEBEX.ServerCluster.Property {
 		{
 			List<Entity> callers = new List<Entity>();
 
-			// A null phone number, or one with area code, local number and extension all blank,
-			// yields an empty list here, so no caller lookup runs for it.
+			// A null phone number, or one with area code and local number both blank, yields an
+			// empty list here, so no caller lookup runs for it.
 			IList<Entity> phoneNumberEntities = FindEntitiesByPhoneNumber(access, phoneNumber);
 			if (phoneNumberEntities.Count == 0) {
 				return phoneNumberEntities;
@@ -100,12 +100,11 @@ namespace PELDEBEX.ServerCluster.Property {
 
 		internal static IList<Entity> FindEntitiesByPhoneNumber(Access access, PhoneNumber phoneNumber)
 		{
-			// Blank means all three parts are empty or whitespace; any one non-blank part is
-			// enough to search.
+			// Blank means area code and local number are both empty or whitespace, whatever the
+			// extension, which is not searched; either non-blank part is enough to search.
 			if (phoneNumber == null || 
 				(string.IsNullOrWhiteSpace(phoneNumber.AreaCode) && 
-				string.IsNullOrWhiteSpace(phoneNumber.LocalNumber) && 
-				string.IsNullOrWhiteSpace(phoneNumber.Extension))) {
+				string.IsNullOrWhiteSpace(phoneNumber.LocalNumber))) {
 
 				return new List<Entity>();
 			}
@@ -114,7 +113,7 @@ namespace PELDEBEX.ServerCluster.Property {
 			string query = Queries.PhoneNumber.FindEntitiesByPhoneNumberQuery;
 
 			// Null parts become empty strings so the query always gets both parameters; the
-			// extension is checked above but never sent.
+			// extension is never sent.
 			parameters.Add(Queries.ParameterName.AreaCode, phoneNumber.AreaCode ?? string.Empty);
 			parameters.Add(Queries.ParameterName.LocalNumber, phoneNumber.LocalNumber ?? string.Empty);
 			return EntityDao.LoadAll<Entity>(access, query, parameters, 120);

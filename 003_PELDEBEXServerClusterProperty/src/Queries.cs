@@ -60,7 +60,7 @@ AND EmailAddress.Removed=0
             /// </summary>
             public static readonly string GetProjectMemberFromEmailAddress =
                 @"
-SELECT TOP 1 ContactId
+SELECT TOP 1 Contact.ContactId
   FROM EmailAddress
   JOIN Contact
   ON EmailAddress.EntityId = Contact.ContactId

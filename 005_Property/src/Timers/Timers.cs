@@ -19,10 +19,12 @@ namespace Property.Timers
 			public TimerInstance(TimeSpan interval) : base() => Interval = interval;
 
 			/// <summary>
-			/// Empty because DispatcherTimer does not implement IDisposable.
+			/// Stops the timer: DispatcherTimer does not implement IDisposable, and its dispatcher
+			/// keeps a running one alive.
 			/// </summary>
 			public void Dispose()
 			{
+				Stop();
 			}
 
 			TimeSpan ITimer.Interval => base.Interval;

@@ -65,9 +65,7 @@ namespace Property.Workers
 		}
 		protected virtual void OnDoWork(DoWorkEventArgs e)
 		{
-			// Reads the field twice, so a handler removed on another thread between the check and
-			// the call can leave a null invocation.
-			if (_DoWork != null) _DoWork(this, e);
+			_DoWork?.Invoke(this, e);
 		}
 
 		RunWorkerCompletedEventHandler _RunWorkerCompleted;
@@ -98,7 +96,7 @@ namespace Property.Workers
 		}
 		protected virtual void OnRunWorkerCompleted(RunWorkerCompletedEventArgs e)
 		{
-			if (_RunWorkerCompleted != null) _RunWorkerCompleted(this, e);
+			_RunWorkerCompleted?.Invoke(this, e);
 		}
 
 		public virtual void Dispose() { }
@@ -232,18 +230,19 @@ namespace Property.Workers
 
 		void OnDoWork()
 		{
+			DoWorkEventArgs args = new DoWorkEventArgs(null);
 			try
 			{
-				DoWorkEventArgs args = new DoWorkEventArgs(null);
 				OnDoWork(args);
-				// An exception thrown by a completion handler here is caught below, so completion
-				// is raised a second time, this time carrying the error.
-				OnRunWorkerCompleted(new RunWorkerCompletedEventArgs(args.Result, null, false));
 			}
 			catch (Exception ex)
 			{
 				OnRunWorkerCompleted(new RunWorkerCompletedEventArgs(null, ex, false));
+				return;
 			}
+			// Raised outside the try, so an exception thrown by a completion handler goes to the
+			// caller and completion is raised once.
+			OnRunWorkerCompleted(new RunWorkerCompletedEventArgs(args.Result, null, false));
 		}
 	}
 }

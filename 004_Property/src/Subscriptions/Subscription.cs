@@ -5,7 +5,7 @@ namespace Property.Subscriptions
 {
     /// <summary>
     /// Hooks both notifications in the constructor; the property must implement
-    /// INotifyPropertyChanging and INotifyPropertyChanged, or the casts throw InvalidCastException.
+    /// INotifyPropertyChanging, or the cast throws InvalidCastException.
     /// </summary>
     public abstract class Subscription<T> : IDisposable
     {
@@ -18,7 +18,7 @@ namespace Property.Subscriptions
             _Property = property;
 
             ((INotifyPropertyChanging)_Property).PropertyChanging += _Property_PropertyChanging;
-            ((INotifyPropertyChanged)_Property).PropertyChanged += _Property_PropertyChanged;
+            _Property.PropertyChanged += _Property_PropertyChanged;
         }
 
         protected virtual void _Property_PropertyChanged(object sender, PropertyChangedEventArgs e) { }
@@ -31,7 +31,7 @@ namespace Property.Subscriptions
         void IDisposable.Dispose()
         {
             ((INotifyPropertyChanging)_Property).PropertyChanging -= _Property_PropertyChanging;
-            ((INotifyPropertyChanged)_Property).PropertyChanged -= _Property_PropertyChanged;
+            _Property.PropertyChanged -= _Property_PropertyChanged;
         }
     }
 }

@@ -111,7 +111,7 @@ namespace Property.Reloaders
 			// Stopping first makes the tick one-shot. Without this, the timer would repeat the
 			// reload every interval.
 			_Timer.Stop();
-			((ICallDriven)_CompositionBase).Go();
+			_CompositionBase.Go();
 		}
 
 		public override void Go()

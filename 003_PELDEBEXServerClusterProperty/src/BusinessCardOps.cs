@@ -17,15 +17,15 @@ namespace PELDEBEX.ServerCluster.Property {
 			parameters.Add("@EntityType", entity.EntityType.ToString());
 			parameters.Add("@entityId", entity.Id);
 
-			IList<BusinessCard> BusinessCards = BusinessCardBase.LoadAll(access, query, parameters);
+			IList<BusinessCard> businessCards = BusinessCardBase.LoadAll(access, query, parameters);
 			List<BusinessCardLong> businessCardLongs = new List<BusinessCardLong>();
-			for (Int32 i = 0; i < BusinessCards.Count; ++i) {
-				BusinessCardLong business_card_long = new BusinessCardLong {
-					BusinessCard = BusinessCards[i],
+			for (Int32 i = 0; i < businessCards.Count; ++i) {
+				BusinessCardLong businessCardLong = new BusinessCardLong {
+					BusinessCard = businessCards[i],
 					PictureChangeType = ChangeType.None,
 					PictureStream = new Byte[0]
 				};
-				businessCardLongs.Add(business_card_long);
+				businessCardLongs.Add(businessCardLong);
 			}
 			return businessCardLongs;
 		}
@@ -49,15 +49,15 @@ namespace PELDEBEX.ServerCluster.Property {
 		/// flagged here reach the database.
 		/// </summary>
 		public static void Update(Access access, Entity entity, IList<BusinessCardLong> businessCard) {
-			foreach (BusinessCardLong long_BusinessCard in businessCard) {
-				if (long_BusinessCard.PictureChangeType == ChangeType.Create) {
+			foreach (BusinessCardLong businessCardLong in businessCard) {
+				if (businessCardLong.PictureChangeType == ChangeType.Create) {
 					// A Create entry gets a new row and a new relation, replacing whatever Id it
 					// carried.
-					Insert(access, entity, long_BusinessCard);
-				} else if (long_BusinessCard.PictureChangeType == ChangeType.Update) {
-					BusinessCardBase.Update(access, long_BusinessCard.BusinessCard);
-				} else if (long_BusinessCard.PictureChangeType == ChangeType.Delete) {
-					Delete(access, entity, long_BusinessCard.BusinessCard.Id);
+					Insert(access, entity, businessCardLong);
+				} else if (businessCardLong.PictureChangeType == ChangeType.Update) {
+					BusinessCardBase.Update(access, businessCardLong.BusinessCard);
+				} else if (businessCardLong.PictureChangeType == ChangeType.Delete) {
+					Delete(access, entity, businessCardLong.BusinessCard.Id);
 				}
 			}
 		}

@@ -17,9 +17,9 @@ namespace PELDEBEX.ServerCluster.Property {
 		/// </summary>
 		public static Object ReadConfig(Access access, ClientConfigType t) {
 			Type configType = Type.GetType(t.GetDescription());
-			ClientConfig cliCnf = Load(access, t);
-			if (cliCnf != null) {
-				return XmlDataClass.FromXml(configType, cliCnf.ConfigXml);
+			ClientConfig clientConfig = Load(access, t);
+			if (clientConfig != null) {
+				return XmlDataClass.FromXml(configType, clientConfig.ConfigXml);
 			}
 			return null;
 		}
@@ -31,14 +31,14 @@ namespace PELDEBEX.ServerCluster.Property {
 		public static void WriteConfig(Access access, Object o) {
 			ClientConfigType t = GetTypeFromObj(o);
 			String s = XmlDataClass.ToXml(o);
-			ClientConfig cliCnf = Load(access, t);
-			if (cliCnf != null) {
-				cliCnf.ConfigType = t;
-				cliCnf.ConfigXml = s;
-				EntityDao<ClientConfig>.Update(access, cliCnf);
+			ClientConfig clientConfig = Load(access, t);
+			if (clientConfig != null) {
+				clientConfig.ConfigType = t;
+				clientConfig.ConfigXml = s;
+				EntityDao<ClientConfig>.Update(access, clientConfig);
 			} else {
-				cliCnf = new ClientConfig { ConfigType = t, ConfigXml = s };
-				EntityDao<ClientConfig>.Insert(access, cliCnf);
+				clientConfig = new ClientConfig { ConfigType = t, ConfigXml = s };
+				EntityDao<ClientConfig>.Insert(access, clientConfig);
 			}
 		}
 

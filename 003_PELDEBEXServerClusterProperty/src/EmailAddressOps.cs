@@ -39,9 +39,9 @@ namespace PELDEBEX.ServerCluster.Property {
 		public static IList<EmailAddressLong> ReadDefault(Access access, Entity[] entities) {
 			List<EmailAddressLong> emailAddressLongs = new List<EmailAddressLong>();
 			for (Int32 i = 0; i < entities.Length; ++i) {
-				EmailAddress email_address = ReadDefault(access, entities[i]);
-				if (email_address != null) {
-					emailAddressLongs.Add(new EmailAddressLong(email_address, entities[i]));
+				EmailAddress emailAddress = ReadDefault(access, entities[i]);
+				if (emailAddress != null) {
+					emailAddressLongs.Add(new EmailAddressLong(emailAddress, entities[i]));
 				}
 			}
 			return emailAddressLongs;

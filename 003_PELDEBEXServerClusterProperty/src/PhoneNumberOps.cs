@@ -50,24 +50,22 @@ namespace PELDEBEX.ServerCluster.Property {
 			}
 
 			// Get a list of all contacts that have the phone number and are owned by the user 
-			Parameters pids = new Parameters();
-			pids.Add(Queries.ParameterName.OwnerId, userId);
-			string queryText = Queries.PhoneNumber.OwnedContactIdsQueryTemplate;
+			Parameters parameters = new Parameters();
+			parameters.Add(Queries.ParameterName.OwnerId, userId);
 			// The candidate ids are split by type because owned and shared checks use separate
 			// contact and company queries.
-			IList<Guid> ownedContactIds = phoneNumberEntities
+			IList<Guid> contactIds = phoneNumberEntities
 				.Where(e => e.EntityType == EntityType.Contact)
 				.Select(e => e.Id)
 				.ToList();
 			// The same candidate ids feed both the owned and the shared query, so the shared list
 			// can only narrow these candidates, never add other records.
-			IList<Guid> contactResults = EntityDao.LoadAllByIds<Guid>(access, queryText, ownedContactIds, pids);
+			IList<Guid> contactResults = EntityDao.LoadAllByIds<Guid>(access, Queries.PhoneNumber.OwnedContactIdsQueryTemplate, contactIds, parameters);
 
 			// If no contact id is found in the owned list then search the shared list 
 			// If we find contact id in the owned list then ignore the shared list 
 			if (contactResults.Count == 0) {
-				string queryTextForSharedCount = Queries.PhoneNumber.SharedContactIdsQueryTemplate;
-				IList<Guid> contactResultsShared = EntityDao.LoadAllByIds<Guid>(access, queryTextForSharedCount, ownedContactIds, pids);
+				IList<Guid> contactResultsShared = EntityDao.LoadAllByIds<Guid>(access, Queries.PhoneNumber.SharedContactIdsQueryTemplate, contactIds, parameters);
 
 				callers.AddRange(contactResultsShared.Select(e => new Entity(EntityType.Contact, e)));
 			}
@@ -76,18 +74,16 @@ namespace PELDEBEX.ServerCluster.Property {
 			}
 
 			// Get a list of all companies that have the phone number and are owned by the user 
-			string queryTextForContacts = Queries.PhoneNumber.OwnedCompanyIdsQueryTemplate;
-			IList<Guid> ownedCompanyIds = phoneNumberEntities
+			IList<Guid> companyIds = phoneNumberEntities
 				.Where(e => e.EntityType == EntityType.Company)
 				.Select(e => e.Id)
 				.ToList();
-			IList<Guid> companyResults = EntityDao.LoadAllByIds<Guid>(access, queryTextForContacts, ownedCompanyIds, pids);
+			IList<Guid> companyResults = EntityDao.LoadAllByIds<Guid>(access, Queries.PhoneNumber.OwnedCompanyIdsQueryTemplate, companyIds, parameters);
 
 			// If no company id is found in the owned list then search the shared list 
 			// If we find company id in the owned list then ignore the shared list 
 			if (companyResults.Count == 0) {
-				string queryTextForCompanySharedCount = Queries.PhoneNumber.SharedCompanyIdsQueryTemplate;
-				IList<Guid> companyResultsShared = EntityDao.LoadAllByIds<Guid>(access, queryTextForCompanySharedCount, ownedCompanyIds, pids);
+				IList<Guid> companyResultsShared = EntityDao.LoadAllByIds<Guid>(access, Queries.PhoneNumber.SharedCompanyIdsQueryTemplate, companyIds, parameters);
 
 				callers.AddRange(companyResultsShared.Select(e => new Entity(EntityType.Company, e)));
 			}

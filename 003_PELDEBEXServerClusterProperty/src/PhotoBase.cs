@@ -49,8 +49,8 @@ namespace PELDEBEX.ServerCluster.Property {
         }
 
         public static void Insert(Database.Access access, Entity entity, IList<PhotoLong> photos) {
-            foreach (PhotoLong phone in photos) {
-                Insert(access, entity, phone);
+            foreach (PhotoLong photo in photos) {
+                Insert(access, entity, photo);
             }
         }
 

@@ -1,4 +1,4 @@
-#region Using Directivs
+#region Using Directives
 
 using System.ComponentModel;
 

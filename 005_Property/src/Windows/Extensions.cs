@@ -28,7 +28,7 @@ namespace Property.Windows
 
 		/// <summary>
 		/// Creates a reloader that is prepared to start a source worker reloading execution action after certain due time elapses during which no reload requests are made.
-		/// <para>The reloader is usth a <see cref="System.Windows.Threading.DispatcherTimer"/>, which throttles events. The execution action is only invoked once, after an <see cref="EventHandler"/> has stopped for the desired amount of time, and not for every event.
+		/// <para>The reloader uses a <see cref="System.Windows.Threading.DispatcherTimer"/>, which throttles events. The execution action is only invoked once, after an <see cref="EventHandler"/> has stopped for the desired amount of time, and not for every event.
 		/// The first <see cref="EventHandler"/> is hold until the desired amount of time elapses. This action delays the execution of the decorated reloading action.</para>
 		/// <para>The <paramref name="testMode"/> parameter is intended for unit testing. The returned function reloader will pretend to be the <paramref name="source"/> instead of the decorator.</para>
 		/// </summary>
@@ -74,7 +74,7 @@ namespace Property.Windows.Forms
 
 		/// <summary>
 		/// Creates a reloader that is prepared to start a source worker reloading execution action after certain due time elapses during which no reload requests are made.
-		/// <para>The reloader is usth a <see cref="System.Windows.Forms.Timer"/>, which throttles events. The execution action is only invoked once, after an <see cref="EventHandler"/> has stopped for the desired amount of time, and not for every event.
+		/// <para>The reloader uses a <see cref="System.Windows.Forms.Timer"/>, which throttles events. The execution action is only invoked once, after an <see cref="EventHandler"/> has stopped for the desired amount of time, and not for every event.
 		/// The first <see cref="EventHandler"/> is hold until the desired amount of time elapses. This action delays the execution of the decorated reloading action.</para>
 		/// <para>The <paramref name="testMode"/> parameter is intended for unit testing. The returned function reloader will pretend to be the <paramref name="source"/> instead of the decorator.</para>
 		/// </summary>
@@ -143,7 +143,7 @@ namespace Property.Windows
 	{
 		/// <summary>
 		/// Creates a reloader that is prepared to start a source worker reloading execution action after certain due time elapses during which no reload requests are made.
-		/// <para>The reloader is usth a <see cref="System.Windows.Threading.DispatcherTimer"/>, which throttles events. The execution action is only invoked once, after an <see cref="EventHandler"/> has stopped for the desired amount of time, and not for every event.
+		/// <para>The reloader uses a <see cref="System.Windows.Threading.DispatcherTimer"/>, which throttles events. The execution action is only invoked once, after an <see cref="EventHandler"/> has stopped for the desired amount of time, and not for every event.
 		/// The first <see cref="EventHandler"/> is hold until the desired amount of time elapses. This action delays the execution of the decorated reloading action.</para>
 		/// <para>The <paramref name="testMode"/> parameter is intended for unit testing. The returned function reloader will pretend to be the <paramref name="source"/> instead of the decorator.</para>
 		/// </summary>
@@ -172,7 +172,7 @@ namespace Property.Windows.Forms
 	{
 		/// <summary>
 		/// Creates a reloader that is prepared to start a source worker reloading execution action after certain due time elapses during which no reload requests are made.
-		/// <para>The reloader is usth a <see cref="System.Windows.Forms.Timer"/>, which throttles events. The execution action is only invoked once, after an <see cref="EventHandler"/> has stopped for the desired amount of time, and not for every event.
+		/// <para>The reloader uses a <see cref="System.Windows.Forms.Timer"/>, which throttles events. The execution action is only invoked once, after an <see cref="EventHandler"/> has stopped for the desired amount of time, and not for every event.
 		/// The first <see cref="EventHandler"/> is hold until the desired amount of time elapses. This action delays the execution of the decorated reloading action.</para>
 		/// <para>The <paramref name="testMode"/> parameter is intended for unit testing. The returned function reloader will pretend to be the <paramref name="source"/> instead of the decorator.</para>
 		/// </summary>
@@ -201,7 +201,7 @@ namespace Property.Windows
 	{
 		/// <summary>
 		/// Creates a reloader that is prepared to start the decorated reloading action after a certain due time elapses during which no reload requests are made.
-		/// <para>The reloader is usth a <see cref="System.Windows.Threading.DispatcherTimer"/>, which throttles events. The decorated action is only invoked once, after an <see cref="EventHandler"/> has stopped for the desired amount of time, and not for every event.
+		/// <para>The reloader uses a <see cref="System.Windows.Threading.DispatcherTimer"/>, which throttles events. The decorated action is only invoked once, after an <see cref="EventHandler"/> has stopped for the desired amount of time, and not for every event.
 		/// The first <see cref="EventHandler"/> is hold until the desired amount of time elapses. This action delays the execution of the decorated reloading action.</para>
 		/// <para>The <paramref name="testMode"/> parameter is intended for unit testing. The returned function reloader will pretend to be the <paramref name="source"/> instead of the decorator.</para>
 		/// </summary>
@@ -237,7 +237,7 @@ namespace Property.Windows.Forms
 	{
 		/// <summary>
 		/// Creates a reloader that is prepared to start the decorated reloading action after a certain due time elapses during which no reload requests are made.
-		/// <para>The reloader is usth a <see cref="System.Windows.Forms.Timer"/>, which throttles events. The decorated action is only invoked once, after an <see cref="EventHandler"/> has stopped for the desired amount of time, and not for every event.
+		/// <para>The reloader uses a <see cref="System.Windows.Forms.Timer"/>, which throttles events. The decorated action is only invoked once, after an <see cref="EventHandler"/> has stopped for the desired amount of time, and not for every event.
 		/// The first <see cref="EventHandler"/> is hold until the desired amount of time elapses. This action delays the execution of the decorated reloading action.</para>
 		/// <para>The <paramref name="testMode"/> parameter is intended for unit testing. The returned function reloader will pretend to be the <paramref name="source"/> instead of the decorator.</para>
 		/// </summary>
